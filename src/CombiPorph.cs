@@ -330,6 +330,7 @@ namespace CombiPorphyrin
         public bool RunSimulation(bool bNewFiles, double baseMass, string baseFormula)
         {
             bool b = true;
+            bAborted = false;
             // Links file: one (packed ID, index-file offset) pair per distinct porphyrin.
             string linksFile = allResultFile.Replace(".All.dat", ".Links.dat");
             // Link file between IDs and All file for easy summary
@@ -414,13 +415,13 @@ namespace CombiPorphyrin
                 int totalcount = iCount * iCount * iCount * iCount;
                 dlg.InitializeProgressBar(0, totalcount, 1);
                 long currentPos = 0, currrentPosIndex = 0, previousPosIndex = -1;
-                for (int i = 0; i < iCount; i++)
+                for (int i = 0; i < iCount && b; i++)
                 {
                     int index1 = id[i];
-                    for (int j = 0; j < iCount; j++)
+                    for (int j = 0; j < iCount && b; j++)
                     {
                         int index2 = id[j];
-                        for (int k1 = 0; k1 < iCount; k1++)
+                        for (int k1 = 0; k1 < iCount && b; k1++)
                         {
                             int index3 = id[k1];
                             for (int k2 = 0; k2 < iCount; k2++)
@@ -532,18 +533,10 @@ namespace CombiPorphyrin
                                 if (!dlg.bAborted) dlg.UpdateProgressBar();
                                 else
                                 {
-                                    writer.Close();
-                                    writerIndex.Close();
-                                    readerIndex.Close();
-                                    linkwriter.Close();
-                                    File.Delete(allResultFile);
-                                    File.Delete(indexFile);
-                                    File.Delete(linksFile);
+                                    bAborted = true;
                                     b = false;
-                                    // The break leaves only the k2 loop; the outer loops keep
-                                    // running on closed writers and throw. The catch turns that
-                                    // into b = false. The finally then writes to the closed
-                                    // writers, so its exceptions escape.
+                                    // The break leaves the k2 loop and the outer loops stop on b;
+                                    // the finally closes the files, which are then deleted.
                                     break; // break in for(k2)
                                 }
                             }
@@ -571,6 +564,12 @@ namespace CombiPorphyrin
                 linkwriter.Close();
             }
 
+            if (bAborted)
+            {
+                File.Delete(allResultFile);
+                File.Delete(indexFile);
+                File.Delete(linksFile);
+            }
             // The summary is written only after a successful, non-aborted generation.
             if (!b) return b;
             #endregion

@@ -81,7 +81,7 @@ namespace CombiPorphyrin {
         /// X of -1 marks "no box drawn yet"; MouseUp and MouseMove test it before erasing the
         /// previous frame.
         /// </summary>
-        Point ptLast = new Point(); //last point
+        Point ptLast = new Point(-1, -1); //last point
         /// <summary>
         /// Pixels kept free at the chart edges; the same value feeds both plotHistogram and
         /// GetNewResolutionMS, so the pixel bins match the drawn plot width.

@@ -157,11 +157,12 @@ namespace CombiPorphyrin
                 if (r != -9999)
                     result = r.ToString();
                 
-                double[] massValIsotope;
-                double[] massNum;
+                double[] massValIsotope = new double[0];
+                double[] massNum = new double[0];
                 // Fills two parallel arrays: mass values and their relative abundances, listed row
-                // by row below.
-                cmw.calculateIsotopDistribution(line, resolution, abundcut, out massValIsotope, out massNum);
+                // by row below; only for a formula whose mass could be calculated.
+                if (r != -9999)
+                    cmw.calculateIsotopDistribution(line, resolution, abundcut, out massValIsotope, out massNum);
 
                 int imax = massValIsotope.Length;
                 for (int i = 0; i < imax; i++)
