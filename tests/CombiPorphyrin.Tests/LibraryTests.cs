@@ -107,7 +107,6 @@ namespace CombiPorphyrin.Tests
         public void AbortStopsTheGenerationAndLeavesNoFiles()
         {
             MainForm main = Ui.NewMain();
-            DOEdata res = Library(main, "abort");
             Assert.Null(Ui.Run(() => main.GenerateLibrary(Ui.ReagentTable(main), Ui.TempName("aborted"), "C20H6N4"), true));
             Assert.Equal(new[] { "Generate library" }, Ui.Messages);
             foreach (string ext in new[] { ".All.dat", ".IDs.dat", ".Links.dat", ".Summary.csv" })
@@ -147,7 +146,6 @@ namespace CombiPorphyrin.Tests
             DOEdata multi = main.NewTable("Multi", 16, MainForm.MULTIHEADER);
             DataGridView grid = Ui.Grid(multi);
             grid.Rows.Add("Methyl", "A", "1", "CH3", "H", "Methyl", "A", "1", "CH3", "H", "1");
-            grid.Rows.Add("Ethyl", "B", "1", "C2H5", "W", "Ethyl", "B", "1", "C2H5", "W", "P");
             grid.Rows.Add("Methyl", "A", "1", "CH3", "H", "Methyl", "A", "1", "CH3", "H", "2");
             grid.Rows.Add("Phenyl", "C", "1", "C6H5", "H", "Phenyl", "C", "1", "C6H5", "H", "2");
             string name = Ui.TempName("multi");

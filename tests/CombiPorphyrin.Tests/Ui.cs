@@ -30,7 +30,8 @@ namespace CombiPorphyrin.Tests
 
         public static string TempName(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "combiporphyrin-tests");
+            string dir = Path.Combine(Path.GetTempPath(), "combiporphyrin-tests-" +
+                System.Diagnostics.Process.GetCurrentProcess().Id);
             Directory.CreateDirectory(dir);
             return Path.Combine(dir, name);
         }
