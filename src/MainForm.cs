@@ -104,8 +104,9 @@ namespace CombiPorphyrin
         /// </summary>
         public DOEdata OpenTableFile(string file)
         {
-            if (DOEdata.LoadFileData(file, SUMMARYHEADER) > 0)
-                return OpenResults(file);
+            DOEdata results = OpenResults(file);
+            if (results != null)
+                return results;
             string[] headers = { PYRROLEHEADER, SINGLEHEADER, MULTIHEADER, "DATA" };
             int[] types = { 12, 15, 16, 11 };
             for (int i = 0; i < headers.Length; i++)
