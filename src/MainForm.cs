@@ -164,38 +164,46 @@ namespace CombiPorphyrin
                 MessageBox.Show("Error - can't calculate the base formula " + formula, "Generate library");
                 return null;
             }
+            if (tbl.tblType != 16)
+                return GenerateOneLibrary(tbl, name, baseMass, formula);
             DOEdata results = null;
-            int count = 1;
-            while (tbl.tblType != 16 || tbl.GetMultipleDataFromTable(16, count))
+            for (int count = 1; tbl.GetMultipleDataFromTable(16, count); count++)
             {
-                string fileName = tbl.tblType == 16 ? string.Format("{0}_{1}", name, count) : name;
-                CombiPorph porph = new CombiPorph(fileName);
-                porph.appPath = appPath;
-                if (tbl.tblType == 12)
-                {
-                    if (!tbl.GetDataFromTable(201))
-                    {
-                        MessageBox.Show("Error in the pyrrole table", "Generate library");
-                        return null;
-                    }
-                }
-                else
-                {
-                    if (tbl.tblType != 16)
-                        tbl.GetDataFromDOEtable(tbl.tblType);
-                    porph.GenerateCombination();
-                }
-                if (!porph.RunSimulation(true, baseMass, formula))
-                {
-                    MessageBox.Show("The library generation stopped", "Generate library");
+                results = GenerateOneLibrary(tbl, string.Format("{0}_{1}", name, count), baseMass, formula);
+                if (results == null)
                     return null;
-                }
-                results = OpenResults(fileName + ".Summary.csv");
-                if (tbl.tblType != 16)
-                    break;
-                count++;
             }
             return results;
+        }
+
+        /// <summary>
+        /// One library into fileName: from the pyrrole table's rows, or from the reagent lists
+        /// (read here from a reagent or single-list table; a multi-set table has filled them).
+        /// </summary>
+        private DOEdata GenerateOneLibrary(DOEdata tbl, string fileName, double baseMass, string formula)
+        {
+            CombiPorph porph = new CombiPorph(fileName);
+            porph.appPath = appPath;
+            if (tbl.tblType == 12)
+            {
+                if (!tbl.GetDataFromTable(201))
+                {
+                    MessageBox.Show("Error in the pyrrole table", "Generate library");
+                    return null;
+                }
+            }
+            else
+            {
+                if (tbl.tblType != 16)
+                    tbl.GetDataFromDOEtable(tbl.tblType);
+                porph.GenerateCombination();
+            }
+            if (!porph.RunSimulation(true, baseMass, formula))
+            {
+                MessageBox.Show("The library generation stopped", "Generate library");
+                return null;
+            }
+            return OpenResults(fileName + ".Summary.csv");
         }
 
         /// <summary>
