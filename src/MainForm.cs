@@ -227,7 +227,6 @@ namespace CombiPorphyrin
         {
             DOEdata tbl = NewTable("Condensed formulas", CONDENSEDTABLE, CONDENSEDHEADER);
             tbl.SetReadOnly();
-            tbl.resultFileName = results.resultFileName;
             tbl.ShowCondensedFormulaTable(results, new int[] { 0, 4, 5, 2, 3 }, new int[] { 2, 3, 4 });
             return tbl;
         }
