@@ -99,6 +99,17 @@ namespace CombiPorphyrin
         }
 
         /// <summary>
+        /// The active mass spectrum; otherwise says that one is needed and returns null.
+        /// </summary>
+        private MDIChildForm GetActivePlot()
+        {
+            MDIChildForm plot = ActiveMdiChild as MDIChildForm;
+            if (plot == null)
+                MessageBox.Show("Please activate a mass spectrum first", "CombiPorphyrin");
+            return plot;
+        }
+
+        /// <summary>
         /// Opens a table file by its header: a library summary, a pyrrole table, a single-list, a
         /// multi-set or a reagent table, in that order. Returns null for an unknown header.
         /// </summary>
@@ -476,23 +487,18 @@ namespace CombiPorphyrin
 
         private void normalizedItem_Click(object sender, EventArgs e)
         {
-            MDIChildForm plot = ActiveMdiChild as MDIChildForm;
+            MDIChildForm plot = GetActivePlot();
             if (plot == null)
-            {
-                MessageBox.Show("Please activate a mass spectrum first", "CombiPorphyrin");
                 return;
-            }
             normalizedItem.Checked = !plot.bNormalizedY;
             SetNormalized(plot, normalizedItem.Checked);
         }
 
         private void printItem_Click(object sender, EventArgs e)
         {
-            MDIChildForm plot = ActiveMdiChild as MDIChildForm;
+            MDIChildForm plot = GetActivePlot();
             if (plot != null)
                 plot.PrintPlot();
-            else
-                MessageBox.Show("Please activate a mass spectrum first", "CombiPorphyrin");
         }
 
         private void calculatorItem_Click(object sender, EventArgs e)
