@@ -591,63 +591,69 @@ namespace CombiPorphyrin
             else
                 sw = f.AppendText();
 
-            int iCount1 = m_COUNTofPorphyrins.Count;
-            double totalYield = 0;
-            int totalNumbers = 0;
-            int ii = 0;
-            for (; ii < iCount1; ii++)
+            try
             {
-                string mCountStr = m_COUNTofPorphyrins[ii].ToString();
-                string mFraStr = m_FRACTIONSofPorphyrins[ii].ToString();
-                int mCount = Int32.Parse(mCountStr);
-                double mFra = Double.Parse(mFraStr);
-                // Yield weight is occurrence count times the fraction of the first-seen ordering,
-                // so orderings are assumed to share one fraction.
-                double mY = mCount * mFra;
-                totalYield += mY;
-                totalNumbers += mCount;
-            }
-            string mwFile = appPath + "\\mwtable.csv";
-            mwcalculation mw = new mwcalculation(mwFile);
-            ii = 0;
-            for (; ii < iCount1; ii++)
-            {
-                string pStr = (string)m_ISOMERSofPorphyrins[ii].ToString();
-                // The first-seen group string is split on '-' into its four groups and rebracketed
-                // for mwcalculation.
-                string[] subStr = pStr.Split('-');
-                int totalNum = subStr.Count();
-                pStr = "";
-                int n1 = 0;
-                for (; n1 < totalNum; n1++)
+                int iCount1 = m_COUNTofPorphyrins.Count;
+                double totalYield = 0;
+                int totalNumbers = 0;
+                int ii = 0;
+                for (; ii < iCount1; ii++)
                 {
-                    pStr += "[" + subStr[n1] + "]";
+                    string mCountStr = m_COUNTofPorphyrins[ii].ToString();
+                    string mFraStr = m_FRACTIONSofPorphyrins[ii].ToString();
+                    int mCount = Int32.Parse(mCountStr);
+                    double mFra = Double.Parse(mFraStr);
+                    // Yield weight is occurrence count times the fraction of the first-seen ordering,
+                    // so orderings are assumed to share one fraction.
+                    double mY = mCount * mFra;
+                    totalYield += mY;
+                    totalNumbers += mCount;
                 }
-                string formula = mwcalculation.GetFormula(pStr, 201);
-                string mCountStr = m_COUNTofPorphyrins[ii].ToString();
-                string idStr = m_IDofPorphyrins[ii].ToString();
-                // baseFormula is the fixed core; GetFuncFormula expands substituent symbols into
-                // their formulas.
-                string fullF = baseFormula + GetFuncFormula(formula);
-                string mStr = m_MASSofPorphyrins[ii].ToString();
-                string simplified = mw.GetSimplifiedFormula(fullF);
-                string mFraStr = m_FRACTIONSofPorphyrins[ii].ToString();
-                int mCount = Int32.Parse(mCountStr);
-                double myield = mCount * Double.Parse(mFraStr);
-                // This is the percent of the total weighted yield. idYield, the percent by raw
-                // count, is computed but not written.
-                double yield = 100 * myield / totalYield;
-                double idYield = 100.0 * mCount / totalNumbers;
-                // The Frequency column prints the weighted yield, rounded to an integer, not the
-                // raw count.
-                mCountStr = string.Format("{0:0}", myield);
-                string yieldS = string.Format("{0:0.0000}", yield);
-                string mOut = pStr + "," + formula + "," + mCountStr + "," +
-                    yieldS + "," + simplified + "," + mStr;
-                sw.Write(mOut);
-                sw.Write(sw.NewLine);
+                string mwFile = appPath + "\\mwtable.csv";
+                mwcalculation mw = new mwcalculation(mwFile);
+                ii = 0;
+                for (; ii < iCount1; ii++)
+                {
+                    string pStr = (string)m_ISOMERSofPorphyrins[ii].ToString();
+                    // The first-seen group string is split on '-' into its four groups and rebracketed
+                    // for mwcalculation.
+                    string[] subStr = pStr.Split('-');
+                    int totalNum = subStr.Count();
+                    pStr = "";
+                    int n1 = 0;
+                    for (; n1 < totalNum; n1++)
+                    {
+                        pStr += "[" + subStr[n1] + "]";
+                    }
+                    string formula = mwcalculation.GetFormula(pStr, 201);
+                    string mCountStr = m_COUNTofPorphyrins[ii].ToString();
+                    string idStr = m_IDofPorphyrins[ii].ToString();
+                    // baseFormula is the fixed core; GetFuncFormula expands substituent symbols into
+                    // their formulas.
+                    string fullF = baseFormula + GetFuncFormula(formula);
+                    string mStr = m_MASSofPorphyrins[ii].ToString();
+                    string simplified = mw.GetSimplifiedFormula(fullF);
+                    string mFraStr = m_FRACTIONSofPorphyrins[ii].ToString();
+                    int mCount = Int32.Parse(mCountStr);
+                    double myield = mCount * Double.Parse(mFraStr);
+                    // This is the percent of the total weighted yield. idYield, the percent by raw
+                    // count, is computed but not written.
+                    double yield = 100 * myield / totalYield;
+                    double idYield = 100.0 * mCount / totalNumbers;
+                    // The Frequency column prints the weighted yield, rounded to an integer, not the
+                    // raw count.
+                    mCountStr = string.Format("{0:0}", myield);
+                    string yieldS = string.Format("{0:0.0000}", yield);
+                    string mOut = pStr + "," + formula + "," + mCountStr + "," +
+                        yieldS + "," + simplified + "," + mStr;
+                    sw.Write(mOut);
+                    sw.Write(sw.NewLine);
+                }
             }
-            sw.Close();
+            finally
+            {
+                sw.Close();
+            }
             return b;
             #endregion
         }

@@ -269,6 +269,7 @@ namespace CombiPorphyrin
                 ugGrid.Rows[i - 1].HeaderCell.Value = i.ToString();
                 summaryNum.Add(IStr[2]);
             }
+            totalNum = (int)ckNum;
             for (int i = 0; i < m; i++) strArr[i] = "";
             strArr[2] = ckNum.ToString();
             strArr[3] = "100.0000";
@@ -815,6 +816,8 @@ namespace CombiPorphyrin
                 bl = LoadSubResults(tmpFile, tmpFile2, int.Parse(id));
                 if (bl == false)
                 {
+                    isr.Close();
+                    prss.Close();
                     MessageBox.Show("Error in load subset of all file>");
                     return;
                 }
@@ -1315,6 +1318,8 @@ namespace CombiPorphyrin
             }
             catch
             {
+                MessageBox.Show("Error in reading the library file");
+                return;
             }
             finally
             {
@@ -1417,7 +1422,8 @@ namespace CombiPorphyrin
 
                 if (!mwcal.parseFormula(condition, symbl, ref con2))
                 {
-                    break;
+                    isMatch = false;
+                    continue;
                 }
 
                 int no = con1.Length;
@@ -2142,6 +2148,7 @@ namespace CombiPorphyrin
             {
                 br3.Close();
                 br2.Close();
+                br.Close();
             }
             return flag;
         }

@@ -1,6 +1,7 @@
 namespace CombiPorphyrin
 {
     using System; 
+    using System.Globalization;
 
     /// <summary>
     /// Dialog returning resolution, abundance cutoff, ionization mass adjustment, ion symbol and
@@ -64,12 +65,15 @@ namespace CombiPorphyrin
         }
 
         /// <summary>
-        /// Both numbers are parsed even when their boxes are disabled; int.Parse and double.Parse
-        /// throw on non-numeric text. The dialog closes only when every check passes.
+        /// Both numbers are parsed even when their boxes are disabled; text that is not a number
+        /// counts as -1 and is refused by the checks below. Numbers are read with a decimal point
+        /// whatever the locale. The dialog closes only when every check passes.
         /// </summary>
         private void btnOK_Click(object sender, System.EventArgs e) {
-            resol = int.Parse(txtResolution.Text);
-            abundcut = double.Parse(txtMinAbundCut.Text);
+            if (!int.TryParse(txtResolution.Text, out resol))
+                resol = -1;
+            if (!double.TryParse(txtMinAbundCut.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out abundcut))
+                abundcut = -1;
 
             if (resol <= 0) {
                 System.Windows.Forms.MessageBox.Show("Error - You enter a negative resolution number");
@@ -101,7 +105,7 @@ namespace CombiPorphyrin
                     // The mass is the field after the tab; list items are "label<TAB>mass", e.g.
                     // "(M+H)+\t1.00728" gives 1.00728. A hand-typed entry without a tab lands in
                     // the catch.
-                    ionizedMassAdj = double.Parse(words[1]);
+                    ionizedMassAdj = double.Parse(words[1], CultureInfo.InvariantCulture);
                 } catch {
                     System.Windows.Forms.MessageBox.Show("Wrong format for ionization method (should be tab delimited)");
                     return;

@@ -240,6 +240,8 @@ namespace CombiPorphyrin {
             PrintPreviewDialog ppDlg = new PrintPreviewDialog();
             ppDlg.Document = doc;
             ppDlg.ShowDialog();
+            ppDlg.Dispose();
+            doc.Dispose();
         }
 
         private void Doc_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e) {
@@ -323,6 +325,7 @@ namespace CombiPorphyrin {
                 myChart.ynumFormat = "{0:0.00}";
                 myChart.xLargeTickNum = datanum + 1; //make x axis width a multiple of precMaxMass
                 myChart.yLargeTickNum = 10;
+                myChart.xyHeadersFont.Dispose();
                 myChart.xyHeadersFont = new Font("Verdana", 10);
                 myChart.ticksFont = this.Font;
                 myChart.plotType = iType_Plot;
@@ -493,6 +496,7 @@ namespace CombiPorphyrin {
                     Console.WriteLine("A wrong display type");
                     break;
             }
+            gridPen.Dispose();
         }
         #region Windows Form Designer generated code
         /// <summary>

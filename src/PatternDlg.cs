@@ -74,6 +74,10 @@ namespace CombiPorphyrin
                 txtProducts.Lines = new string[] { "" };
             if (checkBoxFormula.Checked)
 			    txtFormulas.Lines = new string[]{""};
+            if (chckPolarityCategory.Checked)
+                txtPolarityCategory.Lines = new string[] { "" };
+            if (chckPolaritySets.Checked)
+                txtPolaritySets.Lines = new string[] { "" };
 		}
 
         /// <summary>
@@ -405,6 +409,7 @@ namespace CombiPorphyrin
         /// <param name="e"></param>
         private void OkOnClick(object sender, System.EventArgs e)
 		{
+            GWAfile = txtGWAfile.Text;
             try
             {
                 if (chckboxPattern.Checked)

@@ -55,8 +55,11 @@ namespace CombiPorphyrin
                 int i = 0;
                 while ((str = myFile.ReadLine()) != null)
                 {
-                    str.Trim();
+                    str = str.Trim();
                     string[] tokens = str.Split(',');
+                    // A blank or one-field row is passed over.
+                    if (tokens.Length < 2)
+                        continue;
                     symbols.Add(tokens[0]);
                     mass.Add(tokens[1]);
                     int k = str.IndexOf(',');
@@ -77,8 +80,8 @@ namespace CombiPorphyrin
                 if (myFile != null)
                     myFile.Close();
 
-                // If the file cannot be opened or a row has fewer than two fields, iLen stays 0.
-                // FindFormulaExpression then returns null for every formula.
+                // If the file cannot be opened, iLen stays 0. FindFormulaExpression then returns
+                // null for every formula.
                 iLen = 0;
                 return;
             }
@@ -338,13 +341,15 @@ namespace CombiPorphyrin
         /// <summary>
         /// Writes counts in lookup-table order, not in the order of the input. Every count is
         /// written, even 1; zero counts are skipped. With the table order C, H, the input "H6C2"
-        /// becomes "C2H6". FindFormulaExpression returns null on failure, so coeffs must be checked
-        /// first.
+        /// becomes "C2H6". FindFormulaExpression returns null on failure, and the result is then
+        /// empty.
         /// </summary>
         public string GetSimplifiedFormula(string chemicalSpecies)
         {
             int[] coeffs = FindFormulaExpression(chemicalSpecies);
             string newFormula = "";
+            if (coeffs == null)
+                return newFormula;
 
             int length = coeffs.Length;
             int i = 0;
@@ -367,7 +372,8 @@ namespace CombiPorphyrin
         /// <summary>
         /// Returns atom counts indexed like the lookup table rows, with parentheses multiplied out.
         /// For example, "(CH3)2" adds 2 to C and 6 to H. It returns null when the formula is empty,
-        /// no table is loaded, a symbol is unknown, or a bracket is unbalanced.
+        /// no table is loaded, a symbol is unknown, a bracket is unbalanced, or a "/" has a zero
+        /// or missing denominator.
         /// </summary>
         protected int[] FindFormulaExpression(string chemicalSpecies)
         {
@@ -485,7 +491,7 @@ namespace CombiPorphyrin
                             if (fraction.Length > 0 && Double.Parse(fraction) > 0)
                                 coefficient1 = Int32.Parse(coefficient) / Double.Parse(fraction);
                             else
-                                return tempSmblMt;
+                                return null;
                             break;
                     }
 
@@ -593,7 +599,7 @@ namespace CombiPorphyrin
                             if (fraction.Length > 0 && Double.Parse(fraction) > 0)
                                 coefficient1 = Int32.Parse(coefficient) / Double.Parse(fraction);
                             else
-                                return tempSmblMt;
+                                return null;
                             break;
                     }
 
@@ -722,8 +728,8 @@ namespace CombiPorphyrin
         /// <summary>
         /// This is a flat parse with no brackets or fractions; characters that are not capital
         /// letters are stepped over. Each count is stored at the position where the symbol text is
-        /// found inside elemList. smblidx is always replaced with a new zeroed array of length
-        /// elemList.Length.
+        /// found inside elemList; a symbol not found there gives false. smblidx is always replaced
+        /// with a new zeroed array of length elemList.Length.
         /// </summary>
         public bool parseFormula(string fml, string elemList, ref int[] smblidx)
         {
@@ -771,6 +777,8 @@ namespace CombiPorphyrin
                     }
 
                     int smblidx1 = elemList.IndexOf(element);
+                    if (smblidx1 < 0)
+                        return false;
 
                     // 
                     // Get coefficient
@@ -939,7 +947,12 @@ namespace CombiPorphyrin
         /// </summary>
         public void calculateIsotopDistribution(string chemicalSpecies, int resolution, double abundcut, out double[] outmass, out double[] outabund)
         {
+            // A formula that can't be read, or has no atoms, gives no peaks.
+            outmass = new double[0];
+            outabund = new double[0];
             int[] coeffs = FindFormulaExpression(chemicalSpecies);
+            if (coeffs == null)
+                return;
             int length = coeffs.Length;
 
 
@@ -1000,6 +1013,8 @@ namespace CombiPorphyrin
             }
 
             length = tempMass.Count(); 
+            if (length == 0)
+                return;
             // This starts from the first element present. Each later element is merged into the
             // running result with combination at a fixed resolution of 10000.
             double[] massArray = GetArray(tempMass[0]);
@@ -1028,7 +1043,8 @@ namespace CombiPorphyrin
 
         /// <summary>
         /// Applies the element's isotope pattern npower times. When npower is 1 or less, the input
-        /// arrays are returned unchanged. a1 and b1 are only replaced inside the resolution branch.
+        /// arrays are returned unchanged. A negative resolution keeps every combined peak, with no
+        /// binning and no cut.
         /// </summary>
         public void polynomialTheoren(double[] a, double[] b, int npower, out double[] a1, out double[] b1, int resolution, double abundcut)
         {
@@ -1042,6 +1058,8 @@ namespace CombiPorphyrin
 
                 if (resolution < 0)
                 {
+                    a1 = tempA;
+                    b1 = tempB;
                 }
                 else
                 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
+using System.Globalization;
 
 namespace CombiPorphyrin
 {
@@ -138,9 +139,13 @@ namespace CombiPorphyrin
 			string folder = Path.GetDirectoryName(Application.ExecutablePath);
             string fn = folder + "\\mwtable.csv";
 			string line = textBox1.Text;
-            // Parse throws on non-numeric text; there is no guard here.
-            int resolution = int.Parse(txtResolution.Text);
-            double abundcut = double.Parse(txtMinAbundCut.Text);
+            // Text that is not a number counts as -1, so the checks below refuse it.
+            int resolution;
+            double abundcut;
+            if (!int.TryParse(txtResolution.Text, out resolution))
+                resolution = -1;
+            if (!double.TryParse(txtMinAbundCut.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out abundcut))
+                abundcut = -1;
             if (resolution <= 0)
             {
                 MessageBox.Show("Error - You enter a negative resolution number");
@@ -185,8 +190,10 @@ namespace CombiPorphyrin
         /// <param name="e"></param>
         private void btnRun_Click(object sender, EventArgs e)
         {
-            resol = int.Parse(txtResolution.Text);
-            abundcut = double.Parse(txtMinAbundCut.Text);
+            if (!int.TryParse(txtResolution.Text, out resol))
+                resol = -1;
+            if (!double.TryParse(txtMinAbundCut.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out abundcut))
+                abundcut = -1;
             if (resol <= 0)
             {
                 MessageBox.Show("Error - You enter a negative resolution number");
@@ -207,11 +214,9 @@ namespace CombiPorphyrin
                     string[] sp = s.Split('\t');
                     try
                     {
-                        // The five-item list rows have only two tab fields, so indexes 2 to 4 are
-                        // out of range for them and this shows the error; a definition needs all
-                        // five fields.
-                        ionizedMassAdj = double.Parse(sp[MASSIDX]);
-                        massdiff = double.Parse(sp[MASSDIFFIDX]);
+                        // A definition needs all five fields, as the list rows have them.
+                        ionizedMassAdj = double.Parse(sp[MASSIDX], CultureInfo.InvariantCulture);
+                        massdiff = double.Parse(sp[MASSDIFFIDX], CultureInfo.InvariantCulture);
                         ionSymbl = sp[ISOTOPESYMBLIDX];
                         chargeStatus = int.Parse(sp[CHARGENUMIDX]);
                     }
@@ -426,11 +431,11 @@ namespace CombiPorphyrin
             this.lstIonization.FormattingEnabled = true;
             this.lstIonization.ItemHeight = 16;
             this.lstIonization.Items.AddRange(new object[] {
-            "Molecule\tIon mass",
-            "(M)+\t-0.00055",
-            "(M+H)+\t1.00728",
-            "(M+Na)+\t22.98922",
-            "(M+K)+\t38.96316"});
+            "Molecule\tIon mass\tMass difference\tIon\tCharge",
+            "(M)+\t-0.00055\t-0.000549\tx\t1",
+            "(M+H)+\t1.00728\t-0.000549\tH\t1",
+            "(M+Na)+\t22.98922\t-0.000549\tNa\t1",
+            "(M+K)+\t38.96316\t-0.000549\tK\t1"});
             this.lstIonization.Location = new System.Drawing.Point(381, 138);
             this.lstIonization.Margin = new System.Windows.Forms.Padding(4);
             this.lstIonization.Name = "lstIonization";

@@ -429,9 +429,8 @@ namespace CombiPorphyrin
             {
                 s1 = Mid(term, itemp + 1, 1);
 
-                // Characters other than capitals are not consumed here, so the loop keeps reading
-                // them until the outer position moves on; a term containing a lowercase or other
-                // non-digit after its start never advances.
+                // Characters other than capitals and the digits that follow them are stepped over,
+                // so a lowercase letter of a symbol such as "Ab" is not counted.
                 if (IsCap(s1))
                 {
                     atom = Mid(term, itemp + 1, 1);
@@ -457,6 +456,8 @@ namespace CombiPorphyrin
                     int nindex = symbl.IndexOf(atom);
                     si[nindex] = si[nindex] + int.Parse(num);
                 }
+                else
+                    itemp = itemp + 1;
             }//while loop end
 
             // Output lists symbols in alphabetical order with explicit counts, including 1, so
