@@ -37,6 +37,10 @@ namespace CombiPorphyrin.Tests
             Assert.Equal("A8", grid[0, 0].Value);
             Assert.Equal("[AA][AA][AA][AA]", grid[1, 0].Value);
             Assert.Equal("256", grid[2, 15].Value);
+            res.RedisplayColumn(2, new[] { 2 });
+            Assert.Equal("18.750", grid[2, 7].Value);
+            res.RedisplayColumn(2, new[] { -2 });
+            Assert.Equal("48", grid[2, 7].Value);
         }
 
         [Fact]
@@ -93,9 +97,13 @@ namespace CombiPorphyrin.Tests
             MainForm main = Ui.NewMain();
             Library(main, "search");
             string name = Ui.TempName("search");
-            PatternDlg dlg = new PatternDlg(name + ".All.dat");
-            dlg.searchingFormulaConditions = new[] { "A6B2" };
-            DataGridView grid = Ui.Grid(main.SearchLibrary(dlg, 2));
+            PatternDlg dlg = new PatternDlg(name + ".Other.All.dat");
+            dlg.Show();
+            Ui.Find(dlg, "txtGWAfile").Text = name + ".All.dat";
+            ((Button)Ui.Find(dlg, "btnOk")).PerformClick();
+            dlg.searchingFormulaConditions = new[] { "Ab6", "A6B2", "" };
+            DataGridView grid = Ui.Grid(Ui.Run(() => main.SearchLibrary(dlg, 2)));
+            Assert.Empty(Ui.Messages);
             Assert.Equal(7, grid.Rows.Count);
             Assert.All(Enumerable.Range(0, 6), r => Assert.Equal("450.2783", grid[6, r].Value));
             Assert.Equal("28", grid[7, 6].Value);

@@ -2,7 +2,10 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -20,6 +23,10 @@ namespace CombiPorphyrin.Tests
             Assert.Equal(422.24705, mw.CaculateMW("C20H6N4[CH3]8"), 5);
             Assert.Equal("C2H6", mw.GetSimplifiedFormula("H6C2"));
             Assert.Equal(mwcalculation.ERROR, mw.CaculateMW("Xx2"));
+            Assert.Equal("", mw.GetSimplifiedFormula("Xx2"));
+            string blankLine = Ui.TempName("mwtable-blank.csv");
+            File.WriteAllText(blankLine, File.ReadAllText(table) + "\n\n");
+            Assert.Equal("C2H6", new mwcalculation(blankLine).GetSimplifiedFormula("H6C2"));
         }
 
         [Fact]
@@ -32,6 +39,8 @@ namespace CombiPorphyrin.Tests
             int m13C = Array.FindIndex(mass, m => Math.Abs(m - 31.05031) < 0.0001);
             Assert.Equal(2 * 0.0107 * 0.9893 * Math.Pow(0.999885, 6), abund[m13C], 4);
             Assert.Equal(1.0, abund.Sum(), 3);
+            new mwcalculation(table).calculateIsotopDistribution("Xx2", 10000, 0.0001, out mass, out abund);
+            Assert.Empty(mass);
         }
 
         [Fact]
@@ -43,6 +52,10 @@ namespace CombiPorphyrin.Tests
             Assert.True(new polyaTheorem().PolyaAnalysis("1/8(x1^4+2x4^1+3x2^2+2x1^2*x2^1)", defs, out coefs, out terms));
             Assert.Equal(6, coefs.Sum());
             Assert.Equal(2, coefs[Array.IndexOf(terms, "A2B2")]);
+            string[] twoLetters = defs.Select(d => d.Replace("B", "Bc")).ToArray();
+            Task<bool> withTwoLetters = Task.Run(() => new polyaTheorem().PolyaAnalysis(
+                "1/8(x1^4+2x4^1+3x2^2+2x1^2*x2^1)", twoLetters, out coefs, out terms));
+            Assert.True(withTwoLetters.Wait(10000) && withTwoLetters.Result);
         }
 
         [Fact]
@@ -55,11 +68,55 @@ namespace CombiPorphyrin.Tests
             Ui.Find(calc, "textBox1").Text = "Xx2";
             ((Button)Ui.Find(calc, "btnTest")).PerformClick();
             Assert.Equal("Error - can't calculate the entering formula", Ui.Find(calc, "lblResult").Text);
+            Ui.Find(calc, "txtResolution").Text = "ten";
+            Ui.Run(() => { ((Button)Ui.Find(calc, "btnTest")).PerformClick(); return 0; });
+            Assert.Single(Ui.Messages);
+            Ui.Find(calc, "txtResolution").Text = "10000";
             Ui.Find(calc, "textBox1").Text = "C2H6";
             ((Button)Ui.Find(calc, "btnTest")).PerformClick();
             Assert.StartsWith("30.04695", Ui.Find(calc, "lblResult").Text);
             Assert.NotEmpty(((ListBox)Ui.Find(calc, "listBox1")).Items);
             calc.Close();
+        }
+
+        [Fact]
+        public void SettingDialogsTakeTheListedIonAndRefuseText()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                IonizationSettingDlg dlg = new IonizationSettingDlg(99);
+                dlg.Show();
+                ((ListBox)Ui.Find(dlg, "lstIonization")).SelectedIndex = 1;
+                Ui.Run(() => { ((Button)Ui.Find(dlg, "btnOK")).PerformClick(); return 0; });
+                Assert.Equal(DialogResult.OK, dlg.DialogResult);
+                Assert.Equal(new[] { 1.00728, 0.0001 }, new[] { dlg.ionizedMassAdj, dlg.abundcut });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            IonizationSettingDlg text = new IonizationSettingDlg(99);
+            text.Show();
+            Ui.Find(text, "txtResolution").Text = "ten";
+            Ui.Run(() => { ((Button)Ui.Find(text, "btnOK")).PerformClick(); return 0; });
+            Assert.Single(Ui.Messages);
+            Assert.NotEqual(DialogResult.OK, text.DialogResult);
+
+            mwcalculator ion = new mwcalculator(100);
+            ion.Show();
+            ((ListBox)Ui.Find(ion, "lstIonization")).SelectedIndex = 2;
+            Ui.Run(() => { ((Button)Ui.Find(ion, "btnRun")).PerformClick(); return 0; });
+            Assert.Equal(DialogResult.OK, ion.DialogResult);
+            Assert.Equal(1.00728, ion.ionizedMassAdj);
+            Assert.Equal("H", ion.ionSymbl);
+            mwcalculator settings = new mwcalculator(99);
+            settings.Show();
+            Ui.Find(settings, "txtMinAbundCut").Text = "";
+            Ui.Run(() => { ((Button)Ui.Find(settings, "btnRun")).PerformClick(); return 0; });
+            Assert.Single(Ui.Messages);
+            Assert.NotEqual(DialogResult.OK, settings.DialogResult);
         }
 
         [Fact]
