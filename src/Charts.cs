@@ -73,7 +73,9 @@ namespace CombiPorphyrin
 
         public void DrawFrame(Graphics g)
         {
-            g.DrawRectangle(new Pen(frmColor), t1.X, t1.Y, t2.X - t1.X, t2.Y - t1.Y);
+            Pen pen = new Pen(frmColor);
+            g.DrawRectangle(pen, t1.X, t1.Y, t2.X - t1.X, t2.Y - t1.Y);
+            pen.Dispose();
         }
 
         /// <summary>
@@ -87,6 +89,7 @@ namespace CombiPorphyrin
             g.DrawLine(pen, t1.X, y0, t2.X, y0);
             int x0 = yMarksRight ? t2.X : t1.X;
             g.DrawLine(pen, x0, t1.Y, x0, t2.Y);
+            pen.Dispose();
         }
 
         /// <summary>
@@ -107,6 +110,7 @@ namespace CombiPorphyrin
                 float px = XPixel(x);
                 g.DrawLine(pen, px, YPixel(baseY), px, YPixel(y));
             }
+            pen.Dispose();
         }
 
         /// <summary>
@@ -156,6 +160,7 @@ namespace CombiPorphyrin
             float ly = xMarksBelow ? t2.Y + largeTickSize + fontH + 1 : t1.Y - largeTickSize - fontH - 1 - xs.Height;
             g.DrawString(xLabel, xyHeadersFont, brush, t2.X - xs.Width, ly);
             g.DrawString(yLabel, xyHeadersFont, brush, t1.X + 4, t1.Y + 2);
+            pen.Dispose();
         }
 
         /// <summary>
