@@ -314,9 +314,9 @@ namespace CombiPorphyrin
             {
                 string mwStr = arr[i3].ToString();
                 double dMW = mw.CaculateMW(mwStr);
-                if (dMW == -9999)
+                if (dMW == mwcalculation.ERROR)
                 {
-                    // -9999 signals a failed calculation. Returning here leaves m_aMWs shorter
+                    // ERROR signals a failed calculation. Returning here leaves m_aMWs shorter
                     // than m_aGroups, so later index-aligned reads can fail.
                     return;
                 }

@@ -1776,9 +1776,9 @@ namespace CombiPorphyrin
                 CombiPorph.m_aCats.Add(category);
 
                 double mwt = mwcal.CaculateMW(condesed_formula);
-                // -9999 is the value CaculateMW returns for a formula it cannot compute; the whole
+                // ERROR is the value CaculateMW returns for a formula it cannot compute; the whole
                 // table load is then abandoned.
-                if (mwt == -9999)
+                if (mwt == mwcalculation.ERROR)
                     return false;
                 CombiPorph.m_aMWs.Add(mwt);
 

@@ -157,16 +157,16 @@ namespace CombiPorphyrin
             else
             {
                 double r = cmw.CaculateMW(line);
-                // -9999 is the failure value from CaculateMW; the error text stays shown in that
+                // ERROR is the failure value from CaculateMW; the error text stays shown in that
                 // case.
-                if (r != -9999)
+                if (r != mwcalculation.ERROR)
                     result = r.ToString();
                 
                 double[] massValIsotope = new double[0];
                 double[] massNum = new double[0];
                 // Fills two parallel arrays: mass values and their relative abundances, listed row
                 // by row below; only for a formula whose mass could be calculated.
-                if (r != -9999)
+                if (r != mwcalculation.ERROR)
                     cmw.calculateIsotopDistribution(line, resolution, abundcut, out massValIsotope, out massNum);
 
                 int imax = massValIsotope.Length;
