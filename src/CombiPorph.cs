@@ -614,7 +614,7 @@ namespace CombiPorphyrin
                 ii = 0;
                 for (; ii < iCount1; ii++)
                 {
-                    string pStr = (string)m_ISOMERSofPorphyrins[ii].ToString();
+                    string pStr = m_ISOMERSofPorphyrins[ii].ToString();
                     // The first-seen group string is split on '-' into its four groups and rebracketed
                     // for mwcalculation.
                     string[] subStr = pStr.Split('-');

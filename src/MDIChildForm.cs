@@ -153,7 +153,7 @@ namespace CombiPorphyrin {
                     switch (iplottype) {
                         case 11:
                         case 12:
-                            xval = (10);
+                            xval = 10;
                             xstr = string.Format("{0:0.00}", xval);
                             lbl = info + "\n(" + xstr + ")";
                             break;
@@ -421,7 +421,7 @@ namespace CombiPorphyrin {
             }
             // Pixels per x unit across the plot width; if all x values are equal the span is zero
             // and the ratio is not finite.
-            double ratio = ((double)(t2.X - t1.X)) / (xmax - xmin);
+            double ratio = (t2.X - t1.X) / (xmax - xmin);
 
             ArrayList xpxarr = new ArrayList();
             ArrayList xarr = new ArrayList();
@@ -434,7 +434,7 @@ namespace CombiPorphyrin {
                 double yval = mat[i, 1];
                 // Pixel bin taken from the raw x, not the x offset from xmin; only equality of
                 // bins matters here, so the offset is not needed.
-                int xpx = (int)((ratio) * xval);
+                int xpx = (int)(ratio * xval);
                 // ArrayList.IndexOf is a linear search, so binning grows with the square of the
                 // point count.
                 int idx = xpxarr.IndexOf(xpx);

@@ -355,7 +355,7 @@ namespace CombiPorphyrin
             int i = 0;
             while (i < length)
             {
-                int temp = (int)(coeffs[i]);
+                int temp = coeffs[i];
                 string temp1 = GetSymbol(i);
                 if (temp1 == "" || temp ==0)
                 {
@@ -962,7 +962,7 @@ namespace CombiPorphyrin
 
             while (i < length)
             {
-                num = (int)(coeffs[i]);
+                num = coeffs[i];
                 if (num == 0)
                 {
                     i = i + 1;
@@ -979,7 +979,7 @@ namespace CombiPorphyrin
             i = 0;
             while (i < length)
             {
-                num = (int)(coeffs[i]);
+                num = coeffs[i];
                 if (num == 0)
                 {
                     i = i + 1;

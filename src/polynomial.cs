@@ -126,7 +126,7 @@ namespace CombiPorphyrin
                         b2[i] += b2[j];
                         // -100 marks an entry as merged or removed. Any negative bucket is skipped
                         // later, so a genuinely negative mass would also be dropped.
-                        intMass[j] = (long)-100;
+                        intMass[j] = -100;
                         counter++;
                     }
                 }
@@ -141,7 +141,7 @@ namespace CombiPorphyrin
                 // together pass abundcut.
                 if (b2[i] < abundcut)
                 {
-                    intMass[i] = (long)-100;
+                    intMass[i] = -100;
                     counter++;
                 }
             }
