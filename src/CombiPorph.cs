@@ -636,10 +636,8 @@ namespace CombiPorphyrin
                     string mFraStr = m_FRACTIONSofPorphyrins[ii].ToString();
                     int mCount = Int32.Parse(mCountStr);
                     double myield = mCount * Double.Parse(mFraStr);
-                    // This is the percent of the total weighted yield. idYield, the percent by raw
-                    // count, is computed but not written.
+                    // This is the percent of the total weighted yield.
                     double yield = 100 * myield / totalYield;
-                    double idYield = 100.0 * mCount / totalNumbers;
                     // The Frequency column prints the weighted yield, rounded to an integer, not the
                     // raw count.
                     mCountStr = string.Format("{0:0}", myield);
@@ -672,7 +670,6 @@ namespace CombiPorphyrin
             // Walks the string one character at a time. Digits are copied through, and every other
             // character must be a single-character dione symbol. An unknown character gives
             // IndexOf -1, and the following indexer throws.
-            int symb = m_aSymbols.Count;
             int strL = syblSeq.Length;
             string funcFormula = "";
             for (int i = 0; i < strL; i++)

@@ -291,7 +291,6 @@ namespace CombiPorphyrin
             double total = double.Parse(frequency);
             string pft = (string)ugGrid.Rows[ipos].Cells[3].Value;
             double iP = double.Parse(pft);
-            double iPs = 0.0;
 
             int n = isomerNum.Count;
             int r = ugGrid.Rows.Count;
@@ -319,7 +318,6 @@ namespace CombiPorphyrin
                 string frStr2 = isomerNum[i].ToString();
                 double val2 = double.Parse(frStr2);
                 double pf = (iP * val2 / total);
-                iPs += pf;
                 string pfStr = string.Format("{0:0.0000}", pf);
                 
                 ugGrid.Rows[r0].Cells[6].Value = ID + "-";
@@ -554,18 +552,14 @@ namespace CombiPorphyrin
             // With no rows the three lists stay cleared, so callers see zero isomers.
             if (n == 0)
                 return;
-            string sarr = (string)subarr[0];
-
-            string[] strs = sarr.Split(',');
             int[] ints = new int[n];
             double[] dobs = new double[n];
             string[] str2s = new string[n];
             string[] patts = new string[n];
-            double mw = double.Parse(strs[4]);
             for (int i = 0; i < n; i++)
             {
                 ints[i] = 0;
-                sarr = (string)subarr[i];
+                string sarr = (string)subarr[i];
                 string[] tmpStrs = sarr.Split(',');
                 str2s[i] = tmpStrs[0];
                 patts[i] = tmpStrs[3];
@@ -945,7 +939,6 @@ namespace CombiPorphyrin
 
             string columnhds = "Condensed formulas of substituents,Molecular formulas,Mass,Frequency,Yield(%)";
             string[] hdss = columnhds.Split(',');
-            ArrayList arr1 = new ArrayList();
             int ipos = 0;
             string path = appPath + "\\mwtable.csv";
             mwcalculation mwcal = new mwcalculation(path);
@@ -972,7 +965,6 @@ namespace CombiPorphyrin
                     double sum2 = abundodis[j] * b;
 
                     string mass = massdis[j].ToString();
-                    string abudc = abundodis[j].ToString();
                     string per1 = sum1.ToString();
                     string per2 = sum2.ToString();
 
@@ -1224,7 +1216,7 @@ namespace CombiPorphyrin
                 string[] strs;
                 double pcentage, molecule;
                 int res1, res2, res3, res4, res5;
-                string datarow, dataIDs, restStr;
+                string datarow, restStr;
                 totalNum = 0;
                 totalFrs = 0.0;
                 // totalFrs sums the frequency of every line, filtered or not, and
@@ -1270,37 +1262,26 @@ namespace CombiPorphyrin
                     if (flag)
                     {
                         datarow = "";
-                        dataIDs = "";
                         if (res1 >= 0)
                         {
                             datarow = products[res1];
-                            dataIDs = str1;
-                            dataIDs = res1.ToString();
                         }
                         if (res5 >= 0)
                         {
                             datarow += polarCollocates[res5];
-                            dataIDs = str2;
-                            dataIDs = res5.ToString();
                         }
                         if (res3 >= 0)
                         {
                             datarow = datarow + "<" + asformul[res3];
-                            dataIDs = dataIDs + "<" + str3;
-                            dataIDs = dataIDs + "<" + res3.ToString();
                         }
                         if (res4 >= 0)
                         {
                             datarow = datarow + "<" + gwFml[res4];
-                            dataIDs = dataIDs + "<" + str4;
-                            dataIDs = dataIDs + "<" + res4.ToString();
                         }
 
                         if (res2 >= 0)
                         {
                             datarow = datarow + "<" + patterns[res2];
-                            dataIDs = dataIDs + "<" + str2;
-                            dataIDs = dataIDs + "<" + res2.ToString();
                         }
 
                         string[] allRst = new string[7];
@@ -1485,7 +1466,6 @@ namespace CombiPorphyrin
         {
             CombiPorph.ClearArraylists();
 
-            int nc = ugGrid.Columns.Count;
             int n = ugGrid.Rows.Count - 1;
             int ck;
 
@@ -1579,7 +1559,6 @@ namespace CombiPorphyrin
             int Pnum = 0;
             CombiPorph.ClearArraylists();
 
-            int nc = ugGrid.Columns.Count;
             int n = ugGrid.Rows.Count - 1;
             int ck;
 
@@ -1688,7 +1667,6 @@ namespace CombiPorphyrin
         }
         public string[] GetPyrroleDataFromTable(string symbl)
         {
-            int nc = ugGrid.Columns.Count;
             int n = ugGrid.Rows.Count - 1;
 
             string[] strArr = new string[n];
@@ -1725,7 +1703,6 @@ namespace CombiPorphyrin
         {
             CombiPorph.ClearArraylists();
 
-            int nc = ugGrid.Columns.Count;
             int n = ugGrid.Rows.Count - 1;
             string path = appPath + "\\mwtable.csv";
             mwcalculation mwcal = new mwcalculation(path);
@@ -2140,9 +2117,8 @@ namespace CombiPorphyrin
                 br3.Close();
                 br.Close();
             }
-            catch (EndOfStreamException e)
+            catch (EndOfStreamException)
             {
-                string emsg = "caught and ignored. " + e.GetType().Name;
             }
             finally
             {
@@ -2245,8 +2221,7 @@ namespace CombiPorphyrin
         /// </summary>
         public void PopulateRow(int rowIdx, int colIdx, string str, char ch, int startidx)
         {
-            string managestr = str;
-            string[] strArr = managestr.Split(ch);
+            string[] strArr = str.Split(ch);
             int num = strArr.Length;
             try
             {
@@ -2310,7 +2285,6 @@ namespace CombiPorphyrin
         /// </summary>
         public void ToggleReverseColumnPyrroleTable(bool breverse)
         {
-            int ncol = ugGrid.Columns.Count;
             int nrow = ugGrid.Rows.Count - 1;
 
             if (breverse)
@@ -2377,8 +2351,7 @@ namespace CombiPorphyrin
 
         public void AdjustDGV(string headers, char ch)
         {
-            string managestr = headers;
-            string[] strArr = managestr.Split(ch);
+            string[] strArr = headers.Split(ch);
             int num = strArr.Count();
             colNum = num;
             AddColumns(colNum);
@@ -2408,8 +2381,7 @@ namespace CombiPorphyrin
         /// </summary>
         public void setColSortMode(string headers, char ch)
         {
-            string managestr = headers;
-            string[] strArr = managestr.Split(ch);
+            string[] strArr = headers.Split(ch);
             int num = strArr.Count();
             for (int i = 0; i < num; i++)
             {
@@ -2462,7 +2434,6 @@ namespace CombiPorphyrin
                     ugGrid.Rows[row].Cells[e.ColumnIndex].Selected = false;
                 }
 
-                Point mouseLocation = e.Location;
                 int ci = e.ColumnIndex;
                 int ri = e.RowIndex;
 

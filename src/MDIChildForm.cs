@@ -111,7 +111,6 @@ namespace CombiPorphyrin {
             bHaveMouse = false;
             bool bNeedRedraw = false;
             if (ptLast.X != -1) {
-                Point myPt = new Point(e.X, e.Y);
                 // The box is drawn with XOR, so drawing it again at the same points erases it;
                 // this must happen before any repaint or a stale frame stays on screen.
                 MyDrawReversibleRectangle(ptOriginal, ptLast); //delete last box
@@ -230,12 +229,6 @@ namespace CombiPorphyrin {
             PrintDocument doc = new PrintDocument();
 
             doc.PrintPage += new PrintPageEventHandler(Doc_PrintPage);
-
-            // Use a StringReader to simulate a text stream from an in-memory string.
-            // In reality, the text stream source might be a file or a results
-            // buffer.
-            string text = "STRING";
-            StringReader stream = new StringReader(text);
 
             PrintPreviewDialog ppDlg = new PrintPreviewDialog();
             ppDlg.Document = doc;
@@ -428,7 +421,6 @@ namespace CombiPorphyrin {
             ArrayList yarr = new ArrayList();
             int m = mat.m;
             int n = mat.n;
-            double ymax1 = 0, ymin1 = 00;
             for (int i = 0; i < n; i++) {
                 double xval = mat[i, 0];
                 double yval = mat[i, 1];
@@ -441,8 +433,6 @@ namespace CombiPorphyrin {
                 if (idx >= 0) {
                     double ot = double.Parse(yarr[idx].ToString());
                     yval += ot;
-                    if (yval < ymin1) ymin1 = yval;
-                    if (yval > ymax1) ymax1 = yval;
                     yarr.RemoveAt(idx);
                     yarr.Insert(idx, yval);
                 } else {
@@ -470,7 +460,6 @@ namespace CombiPorphyrin {
             base.OnPaint(e);
             #region modify frame size
 
-            System.Drawing.Pen gridPen = new Pen(Color.Black);
             System.Drawing.Graphics g = e.Graphics;
             // The title is reapplied on every paint, so changes to frmtile show on the next
             // repaint.
@@ -496,7 +485,6 @@ namespace CombiPorphyrin {
                     Console.WriteLine("A wrong display type");
                     break;
             }
-            gridPen.Dispose();
         }
         #region Windows Form Designer generated code
         /// <summary>

@@ -106,12 +106,10 @@ namespace CombiPorphyrin
             int i, j;
             int numrBrace;
             double coefficient1;
-            string coefficient, fraction, numatoms, divchar;
-            double amu;
+            string coefficient, fraction, divchar;
             double mw;
             double mwi;
-            double temp;
-            string tc, tf, td, tn;
+            string tc, tn;
 
             mw = 0;
             //
@@ -233,7 +231,6 @@ namespace CombiPorphyrin
                     // closing brackets lower it.
                     for (j = 1; j <= (tempSpecies.Length - i); j++)
                     {
-                        temp = (Mid(tempSpecies, i + j, 1)[0]);
                         switch (Mid(tempSpecies, i + j, 1))
                         {
                             case "(":
@@ -388,8 +385,7 @@ namespace CombiPorphyrin
             int[]  mwi ;
             double coefficient1;
             string coefficient, fraction, element, divchar;
-            double temp;
-            string tc, tf, td;
+            string tc;
             int intTempFlag=0;
 
             //
@@ -508,7 +504,6 @@ namespace CombiPorphyrin
                     numrBrace = 1;
                     for (j = 1; j <= (tempSpecies.Length - i); j++)
                     {
-                        temp = (Mid(tempSpecies, i + j, 1)[0]);
                         switch (Mid(tempSpecies, i + j, 1))
                         {
                             case "(":
@@ -992,7 +987,6 @@ namespace CombiPorphyrin
                 // GetIsotopDistribution
                 double[] mass = null;
                 double[] abund = null;
-                string tt = isotoplist[i].ToString();
                 GetIsotopDistribution(i, out mass, out abund);
 
                 // polynomialTheoren

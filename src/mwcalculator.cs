@@ -136,8 +136,6 @@ namespace CombiPorphyrin
 		{
 			listBox1.Items.Clear();
 			string result = "Error - can't calculate the entering formula";
-			string folder = Path.GetDirectoryName(Application.ExecutablePath);
-            string fn = folder + "\\mwtable.csv";
 			string line = textBox1.Text;
             // Text that is not a number counts as -1, so the checks below refuse it.
             int resolution;

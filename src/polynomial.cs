@@ -61,7 +61,6 @@ namespace CombiPorphyrin
             // Recursive self-combination: npower = 3 gives a x (a x a), with a.Length^3 entries.
             // npower must be at least 1; zero or negative never reaches the base case and recurses
             // until the stack overflows.
-            int i1 = a.Length;
             double[] a1;
             if (npower == 1)
                 a1 = a;
@@ -82,7 +81,6 @@ namespace CombiPorphyrin
         {
             // Same recursion as polynomialMultiple, but adding terms; npower must be at least 1
             // for the same reason.
-            int i1 = a.Length;
             double[] a1;
             if (npower == 1)
                 a1 = a;
@@ -209,7 +207,6 @@ namespace CombiPorphyrin
         /// </summary>
         public int[] polynomialMultiple(int[] a, int npower)
         {
-            int i1 = a.Length;
             int[] a1;
             if (npower == 1)
                 a1 = a;
@@ -226,7 +223,6 @@ namespace CombiPorphyrin
         /// </summary>
         public string[] polynomialPlus(string[] a, int npower)
         {
-            int i1 = a.Length;
             string[] a1;
             if (npower == 1)
                 a1 = a;
