@@ -693,24 +693,24 @@ namespace CombiPorphyrin
             for (int i = 0; i < rn; i++)
             {
                 string substr = (string)ugGrid[0, i].Value;
-                string prdnum = (string)ugGrid[4, i].Value;
+                string molfrms = (string)ugGrid[4, i].Value;
                 string i2 = (string)ugGrid.Rows[i].HeaderCell.Value;
                 if (i2 == null || substr.Trim() == "")
                     continue;
 
                 string prds = (string)ugGrid[1, i].Value;
-                string fsum = (string)ugGrid[5, i].Value;
-                string fgsi = (string)ugGrid[2, i].Value;
+                string mass = (string)ugGrid[5, i].Value;
+                string frequency = (string)ugGrid[2, i].Value;
                 string ysum = (string)ugGrid[3, i].Value;
 
                 int ipos = arr1.IndexOf(substr);
                 if(ipos < 0)
                 {
                     arr1.Add(substr);
-                    arrt.Add(prdnum);
-                    arrf.Add(fsum);
+                    arrt.Add(molfrms);
+                    arrf.Add(mass);
 
-                    arrc.Add(fgsi);
+                    arrc.Add(frequency);
                     arrp.Add(ysum);
 
                     arr2.Add(i2);
@@ -724,16 +724,16 @@ namespace CombiPorphyrin
                     prds = arr3[ipos].ToString() + "," + prds;
                     arr3[ipos] = prds;
 
-                    fgsi = arrc[ipos].ToString() + "," + fgsi;
-                    arrc[ipos] = fgsi;
+                    frequency = arrc[ipos].ToString() + "," + frequency;
+                    arrc[ipos] = frequency;
 
                     ysum = arrp[ipos].ToString() + "," + ysum;
                     arrp[ipos] = ysum;
                 }
 
-                int ipos2 = arr4.IndexOf(prdnum);
+                int ipos2 = arr4.IndexOf(molfrms);
                 if (ipos2 < 0)
-                    arr4.Add(prdnum);
+                    arr4.Add(molfrms);
             }
 
             ArrayList arra = new ArrayList();
@@ -752,14 +752,14 @@ namespace CombiPorphyrin
                 string i2 = arr2[i].ToString();
                 string substr = arr1[i].ToString();
                 string prds = arr3[i].ToString();
-                string fgsi = arrc[i].ToString();
-                string fsum = arrf[i].ToString();
-                string prdnum = arrt[i].ToString();
+                string frequency = arrc[i].ToString();
+                string mass = arrf[i].ToString();
+                string molfrms = arrt[i].ToString();
                 string ysum = arrp[i].ToString();
 
                 string[] i2s = i2.Split(',');
                 string[] prdss = prds.Split(',');
-                string[] fgsis = fgsi.Split(',');
+                string[] frequencies = frequency.Split(',');
                 string[] ysums = ysum.Split(',');
 
                 int len = i2s.Count();
@@ -767,12 +767,12 @@ namespace CombiPorphyrin
                 for (int j = 0; j < len; j++)
                 {
                     arrfs.Add(substr);
-                    arrys.Add(fsum);
-                    arrd.Add(prdnum);
+                    arrys.Add(mass);
+                    arrd.Add(molfrms);
 
                     arra.Add(i2s[j]);
                     arrb.Add(prdss[j]);
-                    arrc1.Add(fgsis[j]);
+                    arrc1.Add(frequencies[j]);
                     arri.Add(ysums[j]);
                 }
             }
@@ -854,12 +854,12 @@ namespace CombiPorphyrin
             // isomer counts.
             for (int i = 0; i < ntt; i++)
             {
-                string zzz = arrfs[i].ToString();
+                string substr = arrfs[i].ToString();
                 string molfrms = arrd[i].ToString();
-                string zzs2 = arrys[i].ToString();
+                string mass = arrys[i].ToString();
 
-                int praa = int.Parse(arrc1[i].ToString());
-                int praa3 = int.Parse(arrr[i].ToString());
+                int frequency = int.Parse(arrc1[i].ToString());
+                int isomers = int.Parse(arrr[i].ToString());
 
                 if (ipcts[i] == -1)
                     continue;
@@ -867,20 +867,20 @@ namespace CombiPorphyrin
                 int j = i + 1;
                 do
                 {
-                    int ipos = arrfs.IndexOf(zzz, j);
+                    int ipos = arrfs.IndexOf(substr, j);
                     if (ipos < 0)
                         break;
                     ipcts[ipos] = -1;
-                    praa += int.Parse(arrc1[ipos].ToString());
-                    praa3 += int.Parse(arrr[ipos].ToString());
+                    frequency += int.Parse(arrc1[ipos].ToString());
+                    isomers += int.Parse(arrr[ipos].ToString());
                     j = ipos + 1;
                 } while (j < ntt);
 
-                arrt1.Add(zzz);
+                arrt1.Add(substr);
                 arrt2.Add(molfrms);
-                arrt3.Add(praa);
-                arrt4.Add(praa3);
-                arrt5.Add(zzs2);
+                arrt3.Add(frequency);
+                arrt4.Add(isomers);
+                arrt5.Add(mass);
             }
 
             int p1 = arrt1.Count;
@@ -901,13 +901,13 @@ namespace CombiPorphyrin
             sr0.Write(sr0.NewLine);
             for (int i = 0; i < p1; i++)
             {
-                string tp = arrt1[i].ToString();
-                string ssk = arrt3[i].ToString();
-                string sdk = arrt5[i].ToString();
-                string ssl = arrt4[i].ToString();
-                string sdl = arrt2[i].ToString();
+                string substr = arrt1[i].ToString();
+                string frequency = arrt3[i].ToString();
+                string mass = arrt5[i].ToString();
+                string isomers = arrt4[i].ToString();
+                string molfrms = arrt2[i].ToString();
 
-                sr0.Write(tp + "," + ssk + "," + sdl + "," + sdk + "," + ssl);
+                sr0.Write(substr + "," + frequency + "," + molfrms + "," + mass + "," + isomers);
                 sr0.Write(sr0.NewLine);
             }
             sr0.Close();
@@ -958,8 +958,8 @@ namespace CombiPorphyrin
                 mwcal.calculateIsotopDistribution(s2, resolutioncut, abundcut, out massdis,
                     out abundodis);
 
-                int even = massdis.Length;
-                for (int j = 0; j < even; j++)
+                int peaks = massdis.Length;
+                for (int j = 0; j < peaks; j++)
                 {
                     double sum1 = abundodis[j] * a;
                     double sum2 = abundodis[j] * b;
@@ -1006,10 +1006,10 @@ namespace CombiPorphyrin
             mwcalculation mwcal = new mwcalculation(path);
             for (int i = 0; i < n; i++)
             {
-                string zvk = (string)ugGrid.Rows[i].HeaderCell.Value;
+                string rowHds = (string)ugGrid.Rows[i].HeaderCell.Value;
                 string s2 = (string)ugGrid[4, i].Value;
 
-                if (zvk == null || s2.Trim() == "")
+                if (rowHds == null || s2.Trim() == "")
                     continue;
                 string s3 = (string)ugGrid[2, i].Value;
                 double b = double.Parse(s3);
@@ -1019,31 +1019,31 @@ namespace CombiPorphyrin
                 mwcal.calculateIsotopDistribution(s2, resolutioncut, abundcut, out massdis,
                     out abundodis);
                 
-                int even = massdis.Length;
+                int peaks = massdis.Length;
                 bool flg = false;
-                for (int j = 0; j < even; j++)
+                for (int j = 0; j < peaks; j++)
                 {
                     double sum2 = abundodis[j] * b;
                     string mass = massdis[j].ToString();
                     string abudc = abundodis[j].ToString();
                     string per2 = sum2.ToString();
                     
-                    int ijj = arr1.IndexOf(massdis[j]);
+                    int massIdx = arr1.IndexOf(massdis[j]);
                    
 
-                    if (ijj >= 0 && flg == true)
+                    if (massIdx >= 0 && flg == true)
                     {
-                        string s21 = (string)isotoptbl.ugGrid[1, ijj].Value;
-                        string s24 = (string)isotoptbl.ugGrid[3, ijj].Value;
-                        string s23 = (string)isotoptbl.ugGrid[4, ijj].Value;
+                        string s21 = (string)isotoptbl.ugGrid[1, massIdx].Value;
+                        string s24 = (string)isotoptbl.ugGrid[3, massIdx].Value;
+                        string s23 = (string)isotoptbl.ugGrid[4, massIdx].Value;
 
                         double b1 = double.Parse(s21) + b;
                         double b2 = double.Parse(s24) + abundodis[j];
                         double b3 = double.Parse(s23) + sum2;
 
-                        isotoptbl.ugGrid[1, ijj].Value = b1.ToString();
-                        isotoptbl.ugGrid[3, ijj].Value = b2.ToString();
-                        isotoptbl.ugGrid[4, ijj].Value = b3.ToString();
+                        isotoptbl.ugGrid[1, massIdx].Value = b1.ToString();
+                        isotoptbl.ugGrid[3, massIdx].Value = b2.ToString();
+                        isotoptbl.ugGrid[4, massIdx].Value = b3.ToString();
                     }
                     else
                     {
@@ -1212,7 +1212,7 @@ namespace CombiPorphyrin
             subarr.Clear();
             try
             {
-                bool flag;
+                bool isMatch;
                 string[] strs;
                 double pcentage, molecule;
                 int res1, res2, res3, res4, res5;
@@ -1223,7 +1223,7 @@ namespace CombiPorphyrin
                 // PopulatePatternSearchSummary uses it as the 100% base.
                 while ((line = br.ReadString()) != "EOFSTRING")
                 {
-                    flag = true;
+                    isMatch = true;
                     strs = line.Split(',');
                     pcentage = double.Parse(strs[4]);
                     totalFrs += pcentage;
@@ -1235,31 +1235,31 @@ namespace CombiPorphyrin
                     str4 = GetFormula(str2, 201);
                     res1 = -1; res2 = -1; res3 = -1; res4 = -1; res5 = -1;
 
-                    if (flag && tmp1 != null)
-                        flag = MatchFound(str1, tmp1, cyclenum, ref res1);
+                    if (isMatch && tmp1 != null)
+                        isMatch = MatchFound(str1, tmp1, cyclenum, ref res1);
 
-                    if (flag && tmp2 != null)
-                        flag = MatchFound(str2, tmp2, linenum, ref res2);
+                    if (isMatch && tmp2 != null)
+                        isMatch = MatchFound(str2, tmp2, linenum, ref res2);
 
-                    if (flag && asformul != null)
-                        flag = FormulaMatchFound(str3, asformul, 201, ref res3);
+                    if (isMatch && asformul != null)
+                        isMatch = FormulaMatchFound(str3, asformul, 201, ref res3);
 
-                    if (flag && gwFml != null)
-                        flag = FormulaMatchFound(str4, gwFml, 200, ref res4);
+                    if (isMatch && gwFml != null)
+                        isMatch = FormulaMatchFound(str4, gwFml, 200, ref res4);
 
-                    if (flag && tmp4 != null)
-                        flag = MatchFound(str2, tmp4, cyclenum, ref res5);
+                    if (isMatch && tmp4 != null)
+                        isMatch = MatchFound(str2, tmp4, cyclenum, ref res5);
 
                     // The mass window applies only when both bounds are positive.
-                    if (flag && mws[0] > 0.0 && mws[1] > 0.0)
+                    if (isMatch && mws[0] > 0.0 && mws[1] > 0.0)
                     {
                         if(mws[0] <= molecule && molecule <= mws[1])
-                            flag = true;
+                            isMatch = true;
                         else
-                            flag = false;
+                            isMatch = false;
                     }
 
-                    if (flag)
+                    if (isMatch)
                     {
                         datarow = "";
                         if (res1 >= 0)
@@ -1325,7 +1325,7 @@ namespace CombiPorphyrin
         private bool MatchFound(string linearStr, string[,] conditions, int cyclicNum, ref int conidx)
         {
             conidx = 0;
-            bool flag = false;
+            bool isMatch = false;
             int n = conditions.GetLength(0);
             for (int i = 0; i < n; i++)
             {
@@ -1357,14 +1357,14 @@ namespace CombiPorphyrin
 
                     if (strcond1 == rs1 || strcond2 == rs2)
                     {
-                        flag = true;
+                        isMatch = true;
                         conidx = i;
                         break;
                     }
                 }
             }
 
-            return flag;
+            return isMatch;
         }
 
         /// <summary>
@@ -1809,12 +1809,12 @@ namespace CombiPorphyrin
         public MyMatrix GetResultData(int col1, int col2)
         {
             int n = rowNum;
-            bool flag = false;
+            bool twoColumns = false;
             MyMatrix dbMat = null;
             if (col1 > 0 && col2 > 0)
             {
                 dbMat = new MyMatrix(n, 2);
-                flag = true;
+                twoColumns = true;
             }
             else
             {
@@ -1832,7 +1832,7 @@ namespace CombiPorphyrin
                 dM = double.Parse(scM);
                 dbMat[i, 0] = dM;
 
-                if (flag)
+                if (twoColumns)
                 {
                     scM = (string)ugGrid.Rows[i].Cells[col2].Value;
                     scM.Trim();
@@ -2190,19 +2190,19 @@ namespace CombiPorphyrin
                 string str2 = strs[1];
                 string st3 = strs[4];
                 string str3 = strs[3];
-                int num2 = str2.Length;
+                int len = str2.Length;
                 string desireStr = "";
                 string ds2 = "";
-                for (int j = 0; j < num2; j++)
+                for (int j = 0; j < len; j++)
                 {
-                    desireStr += str2.Substring(num2 - 1 - j, 1);
-                    ds2 += st3.Substring(num2 - 1 - j, 1);
+                    desireStr += str2.Substring(len - 1 - j, 1);
+                    ds2 += st3.Substring(len - 1 - j, 1);
                 }
 
                 string[] strArr = str3.Split(']');
                 string strfml = "";
-                for (int j = 0; j < num2; j++)
-                    strfml += strArr[num2 - 1 - j] + "]";
+                for (int j = 0; j < len; j++)
+                    strfml += strArr[len - 1 - j] + "]";
 
                 strs[1] = desireStr;
                 strs[4] = ds2;

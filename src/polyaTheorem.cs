@@ -200,14 +200,14 @@ namespace CombiPorphyrin
                         }
                         else
                         {
-                            int[] ttt;
-                            string[] termttt;
+                            int[] sumcoefs;
+                            string[] sumterms;
                             // Merges this term's polynomial into the running total, summing
                             // coefficients of identical terms.
-                            SimplifiedAdd(finalcoef, finalterm, finaltermelimed, finaltermnaka, out ttt, out termttt);
+                            SimplifiedAdd(finalcoef, finalterm, finaltermelimed, finaltermnaka, out sumcoefs, out sumterms);
 
-                            finaltermelimed = ttt;
-                            finaltermnaka = termttt;
+                            finaltermelimed = sumcoefs;
+                            finaltermnaka = sumterms;
                         }
                     }
                     else
@@ -298,12 +298,12 @@ namespace CombiPorphyrin
                         }
                         else
                         {
-                            int[] ttt;
-                            string[] tttt;
+                            int[] sumcoefs;
+                            string[] sumterms;
 
-                            SimplifiedAdd(mulcoef, finaltermnaka2, finaltermelimed, finaltermnaka, out ttt, out tttt);
-                            finaltermelimed = ttt;
-                            finaltermnaka = tttt;
+                            SimplifiedAdd(mulcoef, finaltermnaka2, finaltermelimed, finaltermnaka, out sumcoefs, out sumterms);
+                            finaltermelimed = sumcoefs;
+                            finaltermnaka = sumterms;
                         }
                     }
                 }
