@@ -666,7 +666,7 @@ namespace CombiPorphyrin
 
         /// <summary>
         /// Counts building-block letters over all library members, which are separated by "-". For
-        /// example, "AB-AC" with the default set gives "A1B1C1"… more exactly "A2B1C1". An fmlType
+        /// example, "AB-AC" with the default set gives "A2B1C1". An fmlType
         /// of 200 counts only G, H and W, 201 counts A to Z, and any other value counts A, B and C.
         /// Letters outside the chosen set are ignored.
         /// </summary>
