@@ -386,7 +386,7 @@ namespace CombiPorphyrin
             double coefficient1;
             string coefficient, fraction, element, divchar;
             string tc;
-            int intTempFlag=0;
+            int elementIdx=0;
 
             //
             // Main loop
@@ -417,9 +417,9 @@ namespace CombiPorphyrin
                         }
                     }
 
-                    intTempFlag = GetAMUIndex(element);
+                    elementIdx = GetAMUIndex(element);
 
-                    if (intTempFlag < 0)
+                    if (elementIdx < 0)
                         return null;
 
 
@@ -493,7 +493,7 @@ namespace CombiPorphyrin
 
                     // Counts are integers, so fractional coefficients are truncated. For example,
                     // "C2.5" adds 2 and "H3/2" adds 1.
-                    tempSmblMt[intTempFlag] = tempSmblMt[intTempFlag] + (int) coefficient1;
+                    tempSmblMt[elementIdx] = tempSmblMt[elementIdx] + (int) coefficient1;
                 }
                 else if (Mid(tempSpecies, i, 1) == "(")
                 {

@@ -17,7 +17,7 @@ namespace CombiPorphyrin
             int itemp;
             string instring;
             int coef;
-            int demo;
+            int termDenom;
             string otherString;
 
             nom = 1;
@@ -43,7 +43,7 @@ namespace CombiPorphyrin
                 string st = tempst[itemp].Trim();
                 // Each summand may carry its own integer factor, e.g. "2x4^2" gives coef=2, symbol
                 // part "x4^2"; its denominator is read and dropped.
-                splitTerm(st, out coef, out demo, out otherString);
+                splitTerm(st, out coef, out termDenom, out otherString);
                 coefs[itemp] = coef;
                 terms[itemp] = otherString ;
             }
