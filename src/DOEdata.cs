@@ -2440,7 +2440,7 @@ namespace CombiPorphyrin
                 string path = appPath + "\\Reagents.txt";
                 InputBox tinput = new InputBox("Reagent selection", path,
                     "Type entry or choose from below");
-                tinput.displayType = 10;
+                tinput.displayType = InputBox.DISPLAYALL;
                 if (tinput.ShowDialog() == DialogResult.OK)
                 {
                     string instr = tinput.input;
