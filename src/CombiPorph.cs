@@ -595,7 +595,6 @@ namespace CombiPorphyrin
             {
                 int iCount1 = m_COUNTofPorphyrins.Count;
                 double totalYield = 0;
-                int totalNumbers = 0;
                 int ii = 0;
                 for (; ii < iCount1; ii++)
                 {
@@ -607,7 +606,6 @@ namespace CombiPorphyrin
                     // so orderings are assumed to share one fraction.
                     double mY = mCount * mFra;
                     totalYield += mY;
-                    totalNumbers += mCount;
                 }
                 string mwFile = appPath + "\\mwtable.csv";
                 mwcalculation mw = new mwcalculation(mwFile);

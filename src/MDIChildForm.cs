@@ -1,7 +1,6 @@
 namespace CombiPorphyrin {
     using System.Windows.Forms;
     using System.Drawing.Printing;
-    using System.IO;
     using System.Drawing;
     using System;
     using System.Collections;
